@@ -127,6 +127,7 @@ public class ControlHandler : MonoBehaviour {
         rightDown = false;
         throttleDown = false;
         brakeDown = false;
+        reverseDown = false;
         vertAmount = 0;
         horzAmount = 0;
         throttleAmount = 0;

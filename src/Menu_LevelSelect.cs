@@ -741,7 +741,7 @@ public class Menu_LevelSelect : MonoBehaviour {
 		}
 	}
 	
-	public static void togglePause(bool doPause, bool showPauseMenu)
+	public static void togglePause(bool doPause, bool showPauseMenu = true)
 	{
 		if (showPauseMenu)
 		{

@@ -353,6 +353,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 				                                  null, 
 				                                  0);
 				
+			Persistent.crash_reason = Persistent.CRASH_REASON_ROUGH_LANDING;
 			if(BodyTrigger.currentTrigger!=null)
 				BodyTrigger.currentTrigger.doCrash();
 		}
@@ -906,6 +907,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 		// Folding in, the gear rises 50 degrees per second up to the target. Folding out, it drops
 		// 150 degrees per second down to the target. Otherwise it snaps to the target.
 		FoldCurrent = foldingIn?FoldCurrent>=FoldTarget ? FoldTarget : FoldCurrent + 50f * Time.deltaTime:foldingOut?FoldCurrent<=FoldTarget?FoldTarget:FoldCurrent-150f*Time.deltaTime:FoldTarget;
+		WheelFlapCurrent = Mathf.MoveTowards(WheelFlapCurrent, WheelFlapTarget, 150f * Time.deltaTime);
 		
 		// Fold, flap and direction targets stay locked for one second after a gear change, so
 		// hovering around altitude 2 cannot toggle the gear every frame.
@@ -962,7 +964,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 			WingFlapTarget = WingFlapMax;
 		
 		WingFlapCurrent = WingFlapCurrent<WingFlapTarget?WingFlapCurrent + 50f * Time.deltaTime>=WingFlapTarget?WingFlapTarget:WingFlapCurrent + 50f * Time.deltaTime:
-		WingFlapCurrent - 50f * Time.deltaTime < WingFlapTarget? WingFlapTarget: WingFlapTarget + 50f * Time.deltaTime;
+		WingFlapCurrent - 50f * Time.deltaTime < WingFlapTarget? WingFlapTarget: WingFlapCurrent - 50f * Time.deltaTime;
 		
 		// Flap transforms are written only when the angle changed since last frame.
 		if(LastWingFlapCurrent!=WingFlapCurrent)
