@@ -322,7 +322,7 @@ static class Program {
 		bi.buttonInstr = Tex("buttonInstr", b2, .5f, .55f, 300, 200, false).gameObject;
 		bi.tiltInstr = Tex("tiltInstr", b2, .5f, .55f, 300, 200, false).gameObject;
 
-		Full("Fullscreen", null, true).AddComponent<Fullscreen>();
+		Obj("Fullscreen", null).AddComponent<GUITexture>().gameObject.AddComponent<Fullscreen>(); // unsized: Fullscreen sizes it
 		Obj("TestStuff", null).AddComponent<DeleteTestStuff>();
 	}
 
