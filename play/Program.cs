@@ -228,7 +228,8 @@ static class Program {
 		mi.RestartScreenBasic = w.gameObject;
 		mi.restartText1 = Txt("restartText1", w, .5f, .7f);
 		Btn("RestartMenu", w, .38f, .3f).menuButton = true;
-		Btn("Restart", w, .62f, .3f).restartButton = true;
+		MenuButton rb = Btn("Restart", w, .62f, .3f);
+		rb.restartButton = rb.restartIngame = true; // Return and R both restart here
 		w = Scr("RestartScreen", m); // the height screen
 		mi.RestartScreen = w.gameObject;
 		mi.restartText2 = Txt("restartText2", w, .5f, .8f);

@@ -100,7 +100,7 @@ public class ScreenTests {
 	}
 
 	// J10: take off, then push the nose down onto the water: the restart screen with the hard-landing
-	// reason; Restart reloads the level, and so does R from the pause menu.
+	// reason; R reloads the level there, and so does R from the pause menu.
 	[Fact]
 	public void LandingTooHardCrashesAndRestartReloads() {
 		using (Session s = new Session()) {
@@ -108,7 +108,7 @@ public class ScreenTests {
 			string crashed = s.Do("button Jump 1", "frames 480", "axis Vertical -1", "frames 40", "axis Vertical 0", "frames 600", "axis Vertical 1", "frames 330", "show");
 			Assert.Contains("text restartText1: \"You landed too hard!\"", crashed);
 			Assert.Contains("texture Restart\n", crashed);
-			string again = s.Do("button Jump 0", "axis Vertical 0", "click Restart", "show");
+			string again = s.Do("button Jump 0", "axis Vertical 0", "key R", "frames 10", "show");
 			Assert.DoesNotContain("texture Restart\n", again);
 			Assert.Contains("text phoneText: \"Loops: 0/3 - Time: 95s", again);
 			Assert.Contains("body plane_707_0_body: position (0.00, 0.75, 3.00)", again);
