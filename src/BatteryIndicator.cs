@@ -56,16 +56,20 @@ public class BatteryIndicator : MonoBehaviour {
 		if (arrow == null) {
 			self.curArrowKind = ARROW_NONE;
 		}
-		if (self.curArrow == arrow) {
-			return;
+		if (self.curArrow != arrow) {
+			swap(ref self.curArrow, arrow);
+			self.flashTime = 0;
 		}
-		if (self.curArrow != null) {
-			self.curArrow.SetActive(false);
+	}
+
+	// Hides the current picture and shows the next (null: none).
+	static void swap(ref GameObject cur, GameObject next) {
+		if (cur != null) {
+			cur.SetActive(false);
 		}
-		self.curArrow = arrow;
-		self.flashTime = 0;
-		if (arrow != null) {
-			arrow.SetActive(true);
+		cur = next;
+		if (next != null) {
+			next.SetActive(true);
 		}
 	}
 
@@ -125,14 +129,8 @@ public class BatteryIndicator : MonoBehaviour {
 		if (self == null || self.curInstr == instr) {
 			return;
 		}
-		if (self.curInstr != null) {
-			self.curInstr.SetActive(false);
-		}
-		self.curInstr = instr;
+		swap(ref self.curInstr, instr);
 		self.instrTime = 0;
-		if (instr != null) {
-			instr.SetActive(true);
-		}
 	}
 
 	public static void hideAll() {

@@ -12,9 +12,6 @@ public class MeshVelo : MonoBehaviour {
 	}
 
 	public static void setPos() {
-		if (self == null && Persistent.self != null) {
-			self = Persistent.self.velo_quad.GetComponent<MeshVelo>();
-		}
 		if (self != null) {
 			// Lower right when handed is 1 and lower left otherwise, mirroring the radar.
 			self.transform.position = self.MainCamera.ScreenToWorldPoint(new Vector3(Screen.width * (Persistent.handed == 1 ? 0.73778f : 0.26222f), Screen.height * 0.1432f, 0.666f));

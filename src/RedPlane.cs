@@ -9,9 +9,6 @@ public class RedPlane : MonoBehaviour {
 	}
 
 	public void setPos() {
-		if (MeshRadar.self == null && Persistent.self != null) {
-			MeshRadar.self = Persistent.self.radar_quad.GetComponent<MeshRadar>();
-		}
 		if (MeshRadar.self != null) {
 			// Just in front of the radar, toward the camera.
 			transform.position = MeshRadar.self.transform.position - MeshRadar.self.transform.forward * 0.1f;

@@ -8,17 +8,9 @@ public class iPhoneTextCS : MonoBehaviour {
 		self = this;
 	}
 
-	static GUIText line() {
-		if (self == null && Menu_LevelSelect.self != null) {
-			self = Menu_LevelSelect.self.phoneText;
-		}
-		return self != null ? self.GetComponent<GUIText>() : null;
-	}
-
 	public static void setText(string inText) {
-		GUIText g = line();
-		if (g != null) {
-			g.text = inText;
+		if (self != null) {
+			self.GetComponent<GUIText>().text = inText;
 		}
 	}
 
