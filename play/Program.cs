@@ -27,7 +27,7 @@
 //                 touch: joystickRH / joystickLH, throttleBackgroundRH / throttleBackgroundLH (or
 //                 otherJoystickRH / LH), btnBrakeRH / btnBrakeLH
 //   pause menu    PauseResume, PauseControls, PauseHand, PausePlanes, PauseCamera, PauseRestart, PauseExit
-//   win           WinNext, WinMenu (level 40: LastWinNext, LastWinMenu)
+//   win           WinNext, WinMenu (level 40: LastWinMenu)
 //   crash         Restart, RestartMenu
 //   back screen   BackContinue, BackExit
 //   rate          EnjoyYes, EnjoyNo, RateYes, RateNo
@@ -222,7 +222,6 @@ static class Program {
 		mi.winText2 = Txt("winText2", w, .5f, .75f);
 		Stars(w, "lastStar_", gold, grey);
 		Btn("LastWinMenu", w, .38f, .25f).menuButton = true;
-		Btn("LastWinNext", w, .62f, .25f).nextButton = true;
 
 		w = Scr("RestartScreenBasic", m);
 		mi.RestartScreenBasic = w.gameObject;
