@@ -410,7 +410,7 @@ static class Program {
 		lm.mat_loop_enabled = M("loop_lit");
 		lm.mat_loop_disabled = M("loop_dark");
 		Box("runway", t, V(0, -.5f, 30), V(8, 1, 60)).gameObject.layer = 8;
-		GameObject water = Box("water", t, V(0, -2, 60), V(160, 2, 240)).gameObject;
+		GameObject water = Box("water", t, V(0, -2, 60), V(160, 2, 240), true).gameObject;
 		water.layer = 8;
 		water.tag = "Water";
 		Obj("StartPoint", t, 0, .74f, 3).AddComponent<StartPoint>();

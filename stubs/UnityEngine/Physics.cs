@@ -138,10 +138,11 @@ namespace UnityEngine
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
-			return Cast(origin, direction, out hitInfo, distance, layerMask, null);
+			return Cast(origin, direction, out hitInfo, distance, layerMask, null, true);
 		}
 
-		static bool Cast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask, Rigidbody ignore)
+		// Raycasts hit trigger colliders too, as Unity's do by default; a wheel stands on solid colliders only.
+		static bool Cast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask, Rigidbody ignore, bool triggers)
 		{
 			hitInfo = new RaycastHit();
 			Vector3 dir = direction.normalized;
@@ -150,7 +151,7 @@ namespace UnityEngine
 			foreach (Component c in Engine.physical)
 			{
 				BoxCollider box = c as BoxCollider;
-				if (box == null || !box.Live || box.isTrigger || (layerMask & (1 << box.gameObject.layer)) == 0) continue;
+				if (box == null || !box.Live || (box.isTrigger && !triggers) || (layerMask & (1 << box.gameObject.layer)) == 0) continue;
 				if (ignore != null && box.attachedRigidbody == ignore) continue;
 				float t = box.Cast(origin, dir);
 				if (t < 0 || t > best) continue;
@@ -209,7 +210,7 @@ namespace UnityEngine
 				float lift = wheel.radius + (rb != null ? rb.drop : 0f);
 				Vector3 origin = wheel.transform.position + Vector3.up * lift;
 				RaycastHit h;
-				if (!Cast(origin, -Vector3.up, out h, lift + wheel.radius + ContactOffset, ~0, rb)) continue;
+				if (!Cast(origin, -Vector3.up, out h, lift + wheel.radius + ContactOffset, ~0, rb, false)) continue;
 				float d = h.distance - lift;
 				wheel.grounded = true;
 				wheel.hit = new WheelHit { collider = h.collider };

@@ -99,13 +99,14 @@ public class ScreenTests {
 		}
 	}
 
-	// J10: take off, then push the nose down onto the water: the restart screen with the hard-landing
-	// reason; R reloads the level there, and so does R from the pause menu.
+	// J10: take off, then push the nose down onto the runway: the restart screen with the hard-landing
+	// reason; R reloads the level there, and so does R from the pause menu. Backing off the runway
+	// into the water crashes with the run's default reason.
 	[Fact]
 	public void LandingTooHardCrashesAndRestartReloads() {
 		using (Session s = new Session()) {
 			s.Do(ToLevel1);
-			string crashed = s.Do("button Jump 1", "frames 480", "axis Vertical -1", "frames 40", "axis Vertical 0", "frames 600", "axis Vertical 1", "frames 330", "show");
+			string crashed = s.Do("button Jump 1", "frames 480", "axis Vertical -1", "frames 200", "axis Vertical 1", "frames 240", "show");
 			Assert.Contains("text restartText1: \"You landed too hard!\"", crashed);
 			Assert.Contains("texture Restart\n", crashed);
 			string again = s.Do("button Jump 0", "axis Vertical 0", "key R", "frames 10", "show");
@@ -115,6 +116,8 @@ public class ScreenTests {
 			Assert.Contains("numPlays\t2", File.ReadAllText(s.Prefs));
 			s.Do("frames 60", "click btnPauseRH", "key R", "frames 10");
 			Assert.Contains("numPlays\t3", File.ReadAllText(s.Prefs));
+			crashed = s.Do("touch throttleBackgroundRH 0.5 1", "frames 5", "untouch", "click gearSwitch", "frames 480", "show");
+			Assert.Contains("text restartText1: \"You flew too close and crashed!\"", crashed);
 		}
 	}
 
