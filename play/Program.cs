@@ -401,8 +401,9 @@ static class Program {
 		return rig;
 	}
 
-	// A level: runway (ground) from z 0 to 60, loops every 8 from z 12, the landing pad (z 44 to 56),
-	// water all round below it, a no-fly zone past the pad, a fire and a coin.
+	// A level: runway (ground) from z 0 to 60, loops every 8 from z 12, the landing pad (z 44 to 56;
+	// levels 5, 15, 25, 35 have a last loop in its place), water all round below it, a no-fly zone
+	// past the pad, a fire and a coin.
 	static GameObject Level(int n) {
 		GameObject root = new GameObject("lev_" + n);
 		Transform t = root.transform;
@@ -415,13 +416,15 @@ static class Program {
 		water.tag = "Water";
 		Obj("StartPoint", t, 0, .74f, 3).AddComponent<StartPoint>();
 		int loops = 2 + n % 3;
+		bool endsAtLoop = n % 10 == 5;
 		for (int k = 0; k <= loops; k++) {
-			bool pad = k == loops;
+			bool pad = k == loops && !endsAtLoop;
 			BoxCollider lb = Box(pad ? "pad" : "loop_" + k, t, V(0, 0, pad ? 50 : 12 + 8 * k), pad ? V(8, 2, 12) : V(4, 3.5f, .5f), true);
 			lb.center = V(0, pad ? 1 : 1.8f, 0);
 			LoopScript l = lb.gameObject.AddComponent<LoopScript>();
 			l.id = k;
 			l.isLanding = pad;
+			l.isLast = k == loops && endsAtLoop;
 			l.innerRing = Rend(lb.name + "_inner", lb.transform, lm.mat_loop_disabled, 0, pad ? .05f : 1.8f, 0).gameObject;
 			l.outerRing = Rend(lb.name + "_outer", lb.transform, lm.mat_loop_disabled, 0, pad ? .1f : 1.8f, 0).gameObject;
 			if (pad) {

@@ -183,6 +183,7 @@ public class LoopScript : MonoBehaviour {
                 // A last loop ends the level without landing. Otherwise the next id becomes
                 // current, and FixedUpdate activates it.
                 if (isLast) {
+                    did_get_all_loops = true; // only the current loop counts, so every one before it was passed
                     Menu_LevelSelect.LevelComplete();
                 }
                 else {

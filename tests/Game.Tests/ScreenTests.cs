@@ -57,17 +57,16 @@ public class ScreenTests {
 		}
 	}
 
-	// J9: a loop marked last ends the level when passed, without landing (the levels built here have
-	// none, so one is marked after the load).
+	// J9: level 5 ends at its last loop: passing every loop in time wins in full, without landing.
 	[Fact]
 	public void PassingALastLoopWins() {
-		using (Session s = new Session()) {
-			s.Do(ToLevel1);
-			dynamic loop = ((dynamic)s.Call("UnityEngine.Engine", "FindActive", "loop_2")).GetComponent(T(s, "LoopScript"));
-			loop.isLast = true;
-			string won = s.Do("touch throttleBackgroundRH 0.5 1", "frames 5", "untouch", "frames 800", "show");
-			Assert.Contains("texture WinNext", won);
-			Assert.Contains("badges_2\t1", File.ReadAllText(s.Prefs));
+		using (Session s = InLevel(5)) {
+			string won = s.Do("touch throttleBackgroundRH 0.5 1", "frames 5", "untouch", "frames 1000", "show");
+			Assert.Contains("text winText1: \"Level complete!\"", won);
+			Assert.Equal(3, Count(won, ": star_gold"));
+			string prefs = File.ReadAllText(s.Prefs);
+			Assert.Contains("badges_5\t4", prefs);
+			Assert.Contains("badges_6\t1", prefs);
 		}
 	}
 
