@@ -13,15 +13,12 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public float pitch = 1f;
-		public bool loop;
-		public bool isPlaying { get; private set; }
 
 		bool Audible { get { return enabled && gameObject.activeInHierarchy; } }
 
 		public void Play()
 		{
 			if (!Audible) return;
-			isPlaying = true;
 			Console.WriteLine("[sound] " + (clip != null ? clip.name : "(no clip)"));
 		}
 
@@ -29,7 +26,5 @@ namespace UnityEngine
 		{
 			if (Audible && clip != null) Console.WriteLine("[sound] " + clip.name);
 		}
-
-		public void Stop() { isPlaying = false; }
 	}
 }

@@ -57,11 +57,9 @@ namespace UnityEngine
 		public static float GetAxisRaw(string name) { return GetAxis(name); }
 		public static bool GetButton(string name) { bool b; return buttons.TryGetValue(name, out b) && b; }
 		public static Vector3 mousePosition { get; private set; }
-		public static bool GetMouseButton(int button) { return mouseHeld[button]; }
 		public static bool GetMouseButtonDown(int button) { return mouseDown[button]; }
 		public static bool GetMouseButtonUp(int button) { return mouseUp[button]; }
 		public static Touch[] touches { get { return touching ? new Touch[] { touch } : new Touch[0]; } }
-		public static int touchCount { get { return touching ? 1 : 0; } }
 		public static Vector3 acceleration { get; private set; }
 	}
 
@@ -89,14 +87,12 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static float time { get; internal set; }
 		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static float timeScale { get; set; } = 1f;
 	}
 
 	public static class Debug
 	{
-		public static void Log(object message) { Console.WriteLine(message); }
 		public static void LogError(object message) { Console.WriteLine("[error] " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
 	}

@@ -179,7 +179,6 @@ namespace UnityEngine
 			frameCount++;
 			float dt = (1f / 60f) * Time.timeScale;
 			Time.deltaTime = dt;
-			Time.time += dt;
 			for (int pass = 0; pass < 10; pass++)
 			{
 				bool any = false;

@@ -20,7 +20,6 @@ namespace UnityEngine
 	{
 		public Collider collider { get; internal set; }
 		public float distance { get; internal set; }
-		public Vector3 point { get; internal set; }
 	}
 
 	public struct WheelHit
@@ -159,7 +158,6 @@ namespace UnityEngine
 				found = true;
 				hitInfo.collider = box;
 				hitInfo.distance = t;
-				hitInfo.point = origin + dir * t;
 			}
 			return found;
 		}

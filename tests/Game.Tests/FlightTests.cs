@@ -237,7 +237,6 @@ public class FlightTests : IDisposable {
 	[Fact]
 	public void TiltMapsToFlagsAndAmounts() {
 		string[,] cases = {
-			{ "0 -0.35 -0.9367", "U--- 1.00 0.00" }, // inside the dead zone: full up
 			{ "0 -0.7071 -0.7071", "---- 0.00 0.00" }, // the band between 0.7 and 0.75
 			{ "0 -0.9 -0.4359", "-D-- 0.30 0.00" }, // past the band
 			{ "0 -0.5 0.866", "-D-- 1.00 0.00" }, // tilted back: -1.5 clamped

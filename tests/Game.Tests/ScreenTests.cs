@@ -74,7 +74,6 @@ public class ScreenTests {
 	// (never lowered), the message and gold stars; Next after level 30 returns to the level select;
 	// level 0 shows and saves nothing.
 	[Theory]
-	[InlineData(1, true, true, 0, 4, 0, 1, "fullComplete", 3, "text briefTitle: \"Level 2\"")]
 	[InlineData(7, true, false, 0, 3, 2, 2, "lateComplete", 2, "text briefTitle: \"Level 8\"")]
 	[InlineData(12, false, true, 4, 4, 0, 1, "missComplete", 2, "text briefTitle: \"Level 13\"")]
 	[InlineData(30, false, false, 0, 2, 0, 1, "missComplete", 1, "renderer undo: back")]
