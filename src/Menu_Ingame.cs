@@ -36,7 +36,7 @@ public class Menu_Ingame : MonoBehaviour {
 	
 	private static bool created = false;
 	
-	public static string[] medalNames = {"Bronze", "Silver", "Gold", "Platinum", "Awesome", "Cheater"};
+	public static string[] medalNames = {"None", "Bronze", "Silver", "Gold", "Platinum", "Awesome", "Cheater"};
 	
 	public static void clearMe() {
 		if (self != null) {

@@ -238,22 +238,22 @@ public class ScreenTests {
 	[Fact]
 	public void HeightScreenShowsTheSavedBestAndRaisesTheMedalOnANewBest() {
 		using (Session s = InLevel(1, ("best", 150f), ("medal", 3))) {
-			Assert.Equal(new[] { "Medal: Platinum", "150m", "50m" }, HeightScreen(s, 50.7f));
-			Assert.Equal(new[] { "Medal: Awesome", "250m", "250m" }, HeightScreen(s, 250.2f));
+			Assert.Equal(new[] { "Medal: Gold", "150m", "50m" }, HeightScreen(s, 50.7f));
+			Assert.Equal(new[] { "Medal: Platinum", "250m", "250m" }, HeightScreen(s, 250.2f));
 			string prefs = File.ReadAllText(s.Prefs);
 			Assert.Contains("best\t250", prefs);
 			Assert.Contains("medal\t4", prefs);
 		}
 	}
 
-	// J16 rule: a new best above 20, 40, 100, 200 gives medal 1, 2, 3, 4; the floored height counts.
+	// J16 rule: a new best above 20, 40, 100, 200 gives medal 1, 2, 3, 4 (shown by name); the floored height counts.
 	[Fact]
 	public void MedalThresholds() {
 		using (Session s = InLevel(1)) {
 			foreach ((float height, int medal) in new[] { (20.9f, 0), (21f, 1), (40f, 1), (41f, 2), (100f, 2), (101f, 3), (200f, 3), (201f, 4) }) {
 				Pref(s, "best", 0f);
 				Pref(s, "medal", 0);
-				HeightScreen(s, height);
+				Assert.Equal("Medal: " + new[] { "None", "Bronze", "Silver", "Gold", "Platinum" }[medal], HeightScreen(s, height)[0]);
 				Assert.True(medal == (int)s.Call("UnityEngine.PlayerPrefs", "GetInt", "medal", 0), height + " gives medal " + medal);
 			}
 		}
