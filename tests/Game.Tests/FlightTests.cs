@@ -118,7 +118,7 @@ public class FlightTests : IDisposable {
 			Assert.DoesNotContain("indicatorForward", shown);
 			Assert.True(Flag(s, "reverseDown") && !Flag(s, "throttleDown"));
 			Assert.Contains("texture indicatorForward", s.Do("click gearSwitch", "show"));
-			Assert.True(Flag(s, "throttleDown"));
+			Assert.True(Flag(s, "throttleDown") && !Flag(s, "reverseDown"));
 		}
 		using (Session s = Fly(1, tilt: true)) {
 			s.Do("button Fire2 1", "frames 1");
