@@ -365,7 +365,8 @@ public class Menu_LevelSelect : MonoBehaviour {
 			}
 		}
 		
-		if (Application.platform != RuntimePlatform.WindowsPlayer)
+		// A tap that also raised the simulated mouse click was handled above.
+		if (Application.platform != RuntimePlatform.WindowsPlayer && !Input.GetMouseButtonDown(0))
 		{
 			foreach(Touch touch in Input.touches) 
 			{
