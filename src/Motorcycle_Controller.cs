@@ -861,8 +861,8 @@ public class Motorcycle_Controller : MonoBehaviour {
 				}
 			}
 			// With a ground hit, the ray distance minus 0.05 becomes the altitude, floored at 0,
-			// e.g. a 3.05 hit gives 3.0. Altitude is always 0 while onGround.
-			altitude = Mathf.Clamp(onGround?0:altitude/nWheelsHit-0.05f,0,int.MaxValue);
+			// e.g. a 3.05 hit gives 3.0. Altitude is always 0 while onGround or with no hit.
+			altitude = Mathf.Clamp(onGround||nWheelsHit==0?0:altitude/nWheelsHit-0.05f,0,int.MaxValue);
 		}
 	}
 	
