@@ -75,38 +75,38 @@ public class ControlHandler : MonoBehaviour {
 
     public static void showControls() {
         // The screen orientation is locked whenever tilt steering is on.
-        Persistent.self.SetOrientationLock(Persistent.accelerometer? true: false);
+        Persistent.self.SetOrientationLock(Persistent.accelerometer);
 
         if (self != null) {
             // handed == 1 selects the right-hand set, and any other value selects the left-hand
             // set. Brake buttons only appear while the vehicle is on the ground. Tilt mode omits
             // the main joystick because tilt steers.
             if (Persistent.analogue) {
-                self.joystickRH.gameObject.SetActive((((Persistent.handed) == 1)? true: false));
-                self.otherJoystickRH.gameObject.SetActive((((Persistent.handed) == 1)? true: false));
-                self.throttleBackgroundRH.gameObject.SetActive((((Persistent.handed) == 1)? true: false));
-                self.btnBrakeRH.gameObject.SetActive(((Motorcycle_Controller.Instance.onGround? (((Persistent.handed) == 1)? 1: 0): 0)) != 0);
+                self.joystickRH.gameObject.SetActive(Persistent.handed == 1);
+                self.otherJoystickRH.gameObject.SetActive(Persistent.handed == 1);
+                self.throttleBackgroundRH.gameObject.SetActive(Persistent.handed == 1);
+                self.btnBrakeRH.gameObject.SetActive(Motorcycle_Controller.Instance.onGround && Persistent.handed == 1);
 
-                self.joystickLH.gameObject.SetActive((((Persistent.handed) != 1)? true: false));
-                self.otherJoystickLH.gameObject.SetActive((((Persistent.handed) != 1)? true: false));
-                self.throttleBackgroundLH.gameObject.SetActive((((Persistent.handed) != 1)? true: false));
-                self.btnBrakeLH.gameObject.SetActive(((Motorcycle_Controller.Instance.onGround? (((Persistent.handed) != 1)? 1: 0): 0)) != 0);
+                self.joystickLH.gameObject.SetActive(Persistent.handed != 1);
+                self.otherJoystickLH.gameObject.SetActive(Persistent.handed != 1);
+                self.throttleBackgroundLH.gameObject.SetActive(Persistent.handed != 1);
+                self.btnBrakeLH.gameObject.SetActive(Motorcycle_Controller.Instance.onGround && Persistent.handed != 1);
             }
             else if (Persistent.accelerometer) {
-                self.otherJoystickRH.gameObject.SetActive((((Persistent.handed) == 1)? true: false));
-                self.throttleBackgroundRH.gameObject.SetActive((((Persistent.handed) == 1)? true: false));
-                self.btnBrakeRH.gameObject.SetActive(((Motorcycle_Controller.Instance.onGround? (((Persistent.handed) == 1)? 1: 0): 0)) != 0);
+                self.otherJoystickRH.gameObject.SetActive(Persistent.handed == 1);
+                self.throttleBackgroundRH.gameObject.SetActive(Persistent.handed == 1);
+                self.btnBrakeRH.gameObject.SetActive(Motorcycle_Controller.Instance.onGround && Persistent.handed == 1);
 
-                self.otherJoystickLH.gameObject.SetActive((((Persistent.handed) != 1)? true: false));
-                self.throttleBackgroundLH.gameObject.SetActive((((Persistent.handed) != 1)? true: false));
-                self.btnBrakeLH.gameObject.SetActive(((Motorcycle_Controller.Instance.onGround? (((Persistent.handed) != 1)? 1: 0): 0)) != 0);
+                self.otherJoystickLH.gameObject.SetActive(Persistent.handed != 1);
+                self.throttleBackgroundLH.gameObject.SetActive(Persistent.handed != 1);
+                self.btnBrakeLH.gameObject.SetActive(Motorcycle_Controller.Instance.onGround && Persistent.handed != 1);
             }
 
-            self.btnPauseRH.gameObject.SetActive((((Persistent.handed) == 1)? true: false));
-            self.btnPauseLH.gameObject.SetActive((((Persistent.handed) != 1)? true: false));
+            self.btnPauseRH.gameObject.SetActive(Persistent.handed == 1);
+            self.btnPauseLH.gameObject.SetActive(Persistent.handed != 1);
 
-            self.btnCamSwitchRH.gameObject.SetActive((((Persistent.handed) == 1)? true: false));
-            self.btnCamSwitchLH.gameObject.SetActive((((Persistent.handed) != 1)? true: false));
+            self.btnCamSwitchRH.gameObject.SetActive(Persistent.handed == 1);
+            self.btnCamSwitchLH.gameObject.SetActive(Persistent.handed != 1);
 
             self.gearSwitch.SetActive(true);
 
@@ -198,23 +198,23 @@ public class ControlHandler : MonoBehaviour {
             if (Persistent.accelerometer) {
                 Vector3 accel = Input.acceleration.normalized;
                 float vert = 0f, horz = 0f;
-                float deadZone = 0.7f, stickPos = 0.05f, magic1 = 0.6f, magic2 = 2;
+                float deadZone = 0.7f, stickPos = 0.05f, fullTiltX = 0.6f, vertGain = 2;
                 if (accel.y < 0f && accel.z < 0f) {
                     // TOP
                     if (Mathf.Abs(accel.y) <= deadZone) {
                         // Within the dead zone, y = -0.35 gives |0.5 - 1| * 2 = 1. For |y| between
                         // 0.7 and 0.75, vert stays 0.
-                        vert = Mathf.Abs(Mathf.Abs(accel.y)/deadZone-1) * magic2;
+                        vert = Mathf.Abs(Mathf.Abs(accel.y)/deadZone-1) * vertGain;
                     }
                     else if (Mathf.Abs(accel.y) >= deadZone + stickPos) {
                         // Past the band, y = -0.9 gives (0.75 - 0.9) * 2 = -0.3.
-                        vert = (deadZone + stickPos + accel.y) * magic2;
+                        vert = (deadZone + stickPos + accel.y) * vertGain;
                     }
                 }
                 else if (accel.y < 0f && accel.z > 0f) {
                     // With y = -0.5 this gives -(0.25 + 0.5) * 2 = -1.5, which is clamped to -1
                     // below.
-                    vert = -(1 - (deadZone + stickPos) + Mathf.Abs(Mathf.Abs(accel.y)/1-1))*magic2;
+                    vert = -(1 - (deadZone + stickPos) + Mathf.Abs(Mathf.Abs(accel.y)-1))*vertGain;
                 }
                 else if (accel.y > 0f && accel.z > 0f) {
                     vert = -1;
@@ -222,7 +222,7 @@ public class ControlHandler : MonoBehaviour {
                 else {
                     // Catches every case the branches above miss, including a y or z of exactly
                     // zero. With y = 0.5 this gives 1.5, which is clamped to 1.
-                    vert = (1 - (deadZone + stickPos) + Mathf.Abs(Mathf.Abs(accel.y)/1-1))*magic2;
+                    vert = (1 - (deadZone + stickPos) + Mathf.Abs(Mathf.Abs(accel.y)-1))*vertGain;
                 }
 
                 vert = Mathf.Clamp (vert, -1, 1);
@@ -231,7 +231,7 @@ public class ControlHandler : MonoBehaviour {
                 if (accel.y < 0f && accel.x < 0f) {
                     // x = -0.3 gives -0.5. Full deflection comes at |x| ≥ 0.6. If x or y is
                     // exactly zero, horz stays 0.
-                    horz = Mathf.Clamp(accel.x / magic1, -1f, 0f);
+                    horz = Mathf.Clamp(accel.x / fullTiltX, -1f, 0f);
                 }
                 else if (accel.y > 0f && accel.x < 0f) {
                     horz = -1f;
@@ -240,7 +240,7 @@ public class ControlHandler : MonoBehaviour {
                     horz = 1f;
                 }
                 else if (accel.y < 0f && accel.x > 0f) {
-                    horz = Mathf.Clamp(accel.x / magic1, 0f, 1f);
+                    horz = Mathf.Clamp(accel.x / fullTiltX, 0f, 1f);
                 }
 
                 // accel is reused to hold the remapped stick values: x is horizontal and y is
