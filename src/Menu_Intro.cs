@@ -38,7 +38,7 @@ public class Menu_Intro : MonoBehaviour {
 	void Update() {
 		// The banner is requested once per time the intro becomes active; gogogo and
 		// EnterEndlessMode clear the flag so it loads again on the next return.
-		if (Persistent.self != null && !Persistent.disableAds &! addedAdmob) {
+		if (Persistent.self != null && !Persistent.disableAds && !addedAdmob) {
 			addedAdmob = true;
 			AdMob_Manager.Instance.loadBanner(Persistent.self.GetBannerType(), AdmobAd.AdLayout.BottomCenter, true);
 		}
