@@ -81,13 +81,12 @@ public class MenuButton : MonoBehaviour {
 		}
 		// Stores the scene-set scale so the press enlargement in clicked() can always return to it
 		// instead of growing each frame.
-		startSize = this.transform.localScale * 1;
+		startSize = this.transform.localScale;
 	}
 	
 	public void reLockButton() {
-		// Uses 5 rather than clickTimerDefault; Update counts it down to -1 before clicks and keys
-		// are accepted again.
-		this.clickTimer = 5;
+		// Update counts it down to -1 before clicks and keys are accepted again.
+		this.clickTimer = clickTimerDefault;
 	}
 	
 	private bool anyFingersDown() {
