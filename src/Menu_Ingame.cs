@@ -176,8 +176,8 @@ public class Menu_Ingame : MonoBehaviour {
 		string crashReason = Localization.Instance.ArrayStrings["crashReasons"][0];
 		if (Persistent.crash_reason == Persistent.CRASH_REASON_ROUGH_LANDING) crashReason = Localization.Instance.ArrayStrings["crashReasons"][1];
 		if (Persistent.crash_reason == Persistent.CRASH_REASON_TOOCLOSE) crashReason = Localization.Instance.ArrayStrings["crashReasons"][2];
-		if (Persistent.crash_reason == Persistent.CRAASH_REASON_OUT_OF_MISSILES) crashReason = Localization.Instance.ArrayStrings["crashReasons"][3];
-		if (Persistent.crash_reason == Persistent.CRAASH_REASON_OOB) crashReason = Localization.Instance.ArrayStrings["crashReasons"][4];
+		if (Persistent.crash_reason == Persistent.CRASH_REASON_OUT_OF_MISSILES) crashReason = Localization.Instance.ArrayStrings["crashReasons"][3];
+		if (Persistent.crash_reason == Persistent.CRASH_REASON_OOB) crashReason = Localization.Instance.ArrayStrings["crashReasons"][4];
 		
 		self.restartText1.text = crashReason;
 		self.restartText2.text = crashReason;

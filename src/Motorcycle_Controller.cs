@@ -487,7 +487,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 			// The player gets 10 seconds inside a no-fly zone before a forced crash. Leaving the
 			// zone restores the full 10 seconds.
 			if(noFlyTimer<=0){
-				Persistent.crash_reason = Persistent.CRAASH_REASON_OOB;
+				Persistent.crash_reason = Persistent.CRASH_REASON_OOB;
 				BodyTrigger.currentTrigger.doCrash();
 			}
 		}

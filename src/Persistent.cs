@@ -13,8 +13,8 @@ public class Persistent : MonoBehaviour {
 
 	public const int CRASH_REASON_ROUGH_LANDING = 1;
 	public const int CRASH_REASON_TOOCLOSE = 2;
-	public const int CRAASH_REASON_OUT_OF_MISSILES = 3;
-	public const int CRAASH_REASON_OOB = 4;
+	public const int CRASH_REASON_OUT_OF_MISSILES = 3;
+	public const int CRASH_REASON_OOB = 4;
 	public static int crash_reason = 0;
 
 	// Frames the current toast stays up; 0 keeps it until the next toast.
