@@ -187,14 +187,14 @@ public class Menu_Ingame : MonoBehaviour {
 	}
 	
 	public static void showRestartScreen() {//height restart screen
-		float best = (float) Mathf.Floor(Motorcycle_Controller.Instance.vehiclePos);//best
+		float score = Mathf.Floor(Motorcycle_Controller.Instance.vehiclePos);
 		float bestRecord = PlayerPrefs.GetFloat("best", 0);
 		
 		int mymedal = PlayerPrefs.GetInt("medal", 0);
 		// The medal only changes with a new best score, so a worse run keeps the stored medal.
-		// Example: best 150 gives 3 (gold); 20 exactly stays 0.
-		if (best > bestRecord) {//new high score!
-			bestRecord = best;
+		// Example: a score of 150 gives 3 (gold); 20 exactly stays 0.
+		if (score > bestRecord) {//new high score!
+			bestRecord = score;
 			PlayerPrefs.SetFloat("best", bestRecord);
 			if (bestRecord > 20) {//bronze
 				mymedal = 1;
@@ -221,9 +221,9 @@ public class Menu_Ingame : MonoBehaviour {
 		self.bestScore1.text = bestScoreStr;
 		self.bestScore2.text = bestScoreStr;
 		
-		string bestScoreStr2 = best + "m";
-		self.myScore1.text = bestScoreStr2;
-		self.myScore2.text = bestScoreStr2;
+		string myScoreStr = score + "m";
+		self.myScore1.text = myScoreStr;
+		self.myScore2.text = myScoreStr;
 		
 	}
 }
