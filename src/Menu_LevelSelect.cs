@@ -14,7 +14,7 @@ public class Menu_LevelSelect : MonoBehaviour {
 	public static int currentLevelID = -1;
 	private static int briefCache = -1;
 	private static int levelCache = -1;
-	public UnityEngine.GUITexture moreGamesButton;
+	public GUITexture moreGamesButton;
 	public static Menu_LevelSelect self;
 	public static bool playing;
 	public static bool loading;
@@ -374,9 +374,8 @@ public class Menu_LevelSelect : MonoBehaviour {
 				{
 					Ray touchRay = Persistent.self.UICamera.ScreenPointToRay(touch.position);
 					RaycastHit touchHit;
-					// The do-while runs once; the touch branch has no page 4 arrow and does not
-					// call SetView(0) first, unlike the mouse branch.
-					do
+					// The touch branch has no page 4 arrow and does not call SetView(0) first,
+					// unlike the mouse branch.
 					{
 						if(Physics.Raycast(touchRay, out touchHit) && touchHit.collider != null)
 						{
@@ -406,7 +405,7 @@ public class Menu_LevelSelect : MonoBehaviour {
 								Menu_LevelSelect.LoadLevel(i, true);
 							}
 						}
-					} while(0==1);
+					}
 				}
 			}
 		}
@@ -573,7 +572,7 @@ public class Menu_LevelSelect : MonoBehaviour {
 		// Cleared first so LateUpdate starts this load only once.
 		levelCache = -1;
 
-		string level = ("lev_" + inLevel);
+		string level = "lev_" + inLevel;
 		
 		// Always true because ClearLevel sets currentLevelID to -1, so the level prefab is
 		// instantiated on every load.
