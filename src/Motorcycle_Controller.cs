@@ -226,13 +226,13 @@ public class Motorcycle_Controller : MonoBehaviour {
 			{
 				GoogleAnalytics.Instance.LogEvent("Crashed into", 
 				                                  "Level: "+Menu_LevelSelect.currentLevelID, 
-				                                  "Hit "+crashedInto.name.ToString(), 
+				                                  "Hit "+crashedInto.name, 
 				                                  0);
 					
 				if(ControlHandler.reverseDown)
 					GoogleAnalytics.Instance.LogEvent("Reverse Crashes", 
 					                                  "Level: "+Menu_LevelSelect.currentLevelID, 
-					                                  "Hit "+crashedInto.name.ToString(), 
+					                                  "Hit "+crashedInto.name, 
 					                                  0);
 				
 			}
@@ -310,7 +310,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 				
 				GoogleAnalytics.Instance.LogEvent("Crash zones level 1", 
 				                                  nZoneID, 
-				                                  (crashedInto!=null ? "Hit "+crashedInto.name.ToString() : null), 
+				                                  (crashedInto!=null ? "Hit "+crashedInto.name : null), 
 				                                  0);
 			}
 			
@@ -419,7 +419,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 			for(int i=0; i<LoopScript.currentId.ToString().Length; i++)
 			{
 				if(char.IsDigit(LoopScript.currentId.ToString()[i]))
-					nCurPerStr += Localization.Instance.ArrayStrings["numbers"][int.Parse(LoopScript.currentId.ToString()[i].ToString())].ToString();
+					nCurPerStr += Localization.Instance.ArrayStrings["numbers"][int.Parse(LoopScript.currentId.ToString()[i].ToString())];
 				else
 					nCurPerStr += LoopScript.currentId.ToString()[i].ToString();
 			}
@@ -427,7 +427,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 			for(int i=0; i<LoopScript.highestId.ToString().Length; i++)
 			{
 				if(char.IsDigit(LoopScript.highestId.ToString()[i]))
-					nMaxPerStr += Localization.Instance.ArrayStrings["numbers"][int.Parse(LoopScript.highestId.ToString()[i].ToString())].ToString();
+					nMaxPerStr += Localization.Instance.ArrayStrings["numbers"][int.Parse(LoopScript.highestId.ToString()[i].ToString())];
 				else
 					nMaxPerStr += LoopScript.highestId.ToString()[i].ToString();
 			}
@@ -444,7 +444,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 				for(int i=0; i<Mathf.RoundToInt(timeLeft).ToString().Length; i++)
 				{
 					if(char.IsDigit(Mathf.RoundToInt(timeLeft).ToString()[i]))
-						nCountdownStr += Localization.Instance.ArrayStrings["numbers"][int.Parse(Mathf.RoundToInt(timeLeft).ToString()[i].ToString())].ToString();
+						nCountdownStr += Localization.Instance.ArrayStrings["numbers"][int.Parse(Mathf.RoundToInt(timeLeft).ToString()[i].ToString())];
 					else
 						nCountdownStr += Mathf.RoundToInt(timeLeft).ToString()[i].ToString();
 				}
@@ -453,7 +453,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 			}
 			else
 			{
-				nLeveltitle += " "+Localization.Instance.TextStrings["overtime"]+"";
+				nLeveltitle += " "+Localization.Instance.TextStrings["overtime"];
 			}
 		}
 		else if(Menu_LevelSelect.currentLevelID==0)
@@ -471,7 +471,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 		for(int i=0; i<Mathf.RoundToInt(PrevAltitude*10).ToString().Length; i++)
 		{
 			if(char.IsDigit(Mathf.RoundToInt(PrevAltitude*10).ToString()[i]))
-				nAltStr += Localization.Instance.ArrayStrings["numbers"][int.Parse(Mathf.RoundToInt(PrevAltitude*10).ToString()[i].ToString())].ToString();
+				nAltStr += Localization.Instance.ArrayStrings["numbers"][int.Parse(Mathf.RoundToInt(PrevAltitude*10).ToString()[i].ToString())];
 			else
 				nAltStr += Mathf.RoundToInt(PrevAltitude*10).ToString()[i].ToString();
 		}
@@ -790,11 +790,11 @@ public class Motorcycle_Controller : MonoBehaviour {
 	/// </summary>
 	private void SetEnginePercent(){
 		if(engineTarg>=0.8f){
-			enginePercent = Mathf.Lerp(enginePercent, engineTarg, accelerationSpeed*1f*Time.deltaTime);
+			enginePercent = Mathf.Lerp(enginePercent, engineTarg, accelerationSpeed*Time.deltaTime);
 		}
 		else if(engineTarg<0.8f && engineTarg>0.5f){
 			if(engineTarg<enginePercent)
-				enginePercent = Mathf.Lerp(enginePercent, engineTarg, accelerationSpeed*1f*Time.deltaTime);
+				enginePercent = Mathf.Lerp(enginePercent, engineTarg, accelerationSpeed*Time.deltaTime);
 			else
 				enginePercent = Mathf.Lerp(enginePercent, engineTarg, accelerationSpeed/2*Time.deltaTime);
 		}
@@ -805,7 +805,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 			if(ControlHandler.brakeDown)
 				enginePercent = Mathf.Lerp(enginePercent, engineTarg, accelerationSpeed*10f*Time.deltaTime);
 			else
-				enginePercent = Mathf.Lerp(enginePercent, engineTarg, accelerationSpeed*1f*Time.deltaTime);
+				enginePercent = Mathf.Lerp(enginePercent, engineTarg, accelerationSpeed*Time.deltaTime);
 		}else if(onGround){
 			enginePercent = Mathf.Lerp(enginePercent, engineTarg, accelerationSpeed*5f*Time.deltaTime);
 		}
@@ -914,7 +914,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 		FoldTarget = (timeSinceLastFold<=1)? FoldTarget : altitude>2?90:overWater?90:0;
 		WheelFlapTarget = (timeSinceLastFold<=1)? WheelFlapTarget : altitude>2?0:overWater?0:90;
 		foldingIn = (timeSinceLastFold<=1)? foldingIn : altitude>2?true:overWater?true:false;
-		foldingOut = (timeSinceLastFold<=1)? foldingOut : altitude>2?false:overWater?false:true;;
+		foldingOut = (timeSinceLastFold<=1)? foldingOut : altitude>2?false:overWater?false:true;
 		
 		if(FoldCurrent!=FoldTarget && FoldCurrent>0){
 			// Folds shrink as they rotate, e.g. FoldCurrent 45 folding in toward 90 gives a scale
@@ -1146,30 +1146,30 @@ public class Motorcycle_Controller : MonoBehaviour {
 			if(ControlHandler.leftDown){
 				if(!onGround){
 					if(validRoll(false))
-						body.angularVelocity += Quaternion.identity * (body.transform.forward*sideMult*ControlHandler.horzAmount );
-					body.angularVelocity += Quaternion.identity * (body.transform.right*-climbMult*0.1f*ControlHandler.horzAmount );
+						body.angularVelocity += body.transform.forward*sideMult*ControlHandler.horzAmount;
+					body.angularVelocity += body.transform.right*-climbMult*0.1f*ControlHandler.horzAmount;
 					if(validYaw())
-						body.angularVelocity += Quaternion.identity * (Vector3.up*-rollMult*ControlHandler.horzAmount );
+						body.angularVelocity += Vector3.up*-rollMult*ControlHandler.horzAmount;
 				}else{
 					// The steering direction flips when the engine runs negative, so reversing
 					// turns the nose the other way. Turn strength reaches its 0.6 cap at an engine
 					// value of 0.3.
-					body.angularVelocity += Quaternion.identity * ((enginePercent<0?-1:1)*Vector3.up*-(ControlHandler.horzAmount/5f)*Mathf.Clamp(Mathf.Abs(enginePercent)*2f, 0f, 0.6f));
+					body.angularVelocity += (enginePercent<0?-1:1)*Vector3.up*-(ControlHandler.horzAmount/5f)*Mathf.Clamp(Mathf.Abs(enginePercent)*2f, 0f, 0.6f);
 				}
 			}if(ControlHandler.rightDown){
 				if(!onGround){
 					if(validRoll(true))
-						body.angularVelocity += Quaternion.identity * (body.transform.forward*-sideMult*ControlHandler.horzAmount );
-					body.angularVelocity += Quaternion.identity * (body.transform.right*-climbMult*0.1f*ControlHandler.horzAmount );
+						body.angularVelocity += body.transform.forward*-sideMult*ControlHandler.horzAmount;
+					body.angularVelocity += body.transform.right*-climbMult*0.1f*ControlHandler.horzAmount;
 					if(validYaw())
-						body.angularVelocity += Quaternion.identity * (Vector3.up*rollMult*ControlHandler.horzAmount );
+						body.angularVelocity += Vector3.up*rollMult*ControlHandler.horzAmount;
 				}else{
-					body.angularVelocity += Quaternion.identity * ((enginePercent<0?-1:1)*Vector3.up*(ControlHandler.horzAmount/5f)*Mathf.Clamp(Mathf.Abs(enginePercent)*2f, 0f, 0.6f));
+					body.angularVelocity += (enginePercent<0?-1:1)*Vector3.up*(ControlHandler.horzAmount/5f)*Mathf.Clamp(Mathf.Abs(enginePercent)*2f, 0f, 0.6f);
 				}
 			}if(ControlHandler.upDown && getPitchDegrees()<35){
-				body.angularVelocity += Quaternion.identity * (body.transform.right*climbMult*ControlHandler.vertAmount );
+				body.angularVelocity += body.transform.right*climbMult*ControlHandler.vertAmount;
 			}if(ControlHandler.downDown && getPitchDegrees()>-35*(forwardSpeed/maxSpeed)){
-				body.angularVelocity += Quaternion.identity * (body.transform.right*-climbMult*ControlHandler.vertAmount );
+				body.angularVelocity += body.transform.right*-climbMult*ControlHandler.vertAmount;
 			}
 			// With no input, roll and pitch are pushed back toward level. Small tilts are raised
 			// to a 0.1 strength so leveling finishes, e.g. 10 degrees of roll gives 0.056, raised
@@ -1183,7 +1183,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 						thisDeg = .1f;
 					else if(thisDeg<0 && thisDeg>-.2f)
 						thisDeg = -.1f;
-					body.angularVelocity += Quaternion.identity * (body.transform.forward*1f*-thisDeg );
+					body.angularVelocity += body.transform.forward*-thisDeg;
 				}
 				if(pitch<-2 || pitch>2){
 					float thisDeg = pitch/180f;
@@ -1191,7 +1191,7 @@ public class Motorcycle_Controller : MonoBehaviour {
 						thisDeg = .1f;
 					else if(thisDeg<0 && thisDeg>-.2f)
 						thisDeg = -.1f;
-					body.angularVelocity += Quaternion.identity * (body.transform.right*.1f*-thisDeg );
+					body.angularVelocity += body.transform.right*.1f*-thisDeg;
 				}
 			}
 		}
@@ -1224,18 +1224,18 @@ public class Motorcycle_Controller : MonoBehaviour {
 	}
 	
 	public bool validYaw(){
-		float floatTemp = fixDegrees(body.transform.localEulerAngles.y);
-		return Mathf.Abs(floatTemp)<180;
+		float yaw = fixDegrees(body.transform.localEulerAngles.y);
+		return Mathf.Abs(yaw)<180;
 	}
 	
 	public bool validRoll(bool isPositive){
-		float floatTemp = fixDegrees(body.transform.localEulerAngles.z);
+		float roll = fixDegrees(body.transform.localEulerAngles.z);
 		// Rolling left is refused once roll reaches 25 degrees, and rolling right once it reaches
 		// -25.
 		if(!isPositive)
-			return floatTemp < 25f;
+			return roll < 25f;
 		else
-			return floatTemp > -25f;
+			return roll > -25f;
 	}
 	
 	public float getRollDegrees(){
