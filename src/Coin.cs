@@ -10,12 +10,7 @@ public class Coin : MonoBehaviour {
 
 	void Awake()
 	{
-		startPos = new Vector3
-		(
-			transform.localPosition.x,
-			transform.localPosition.y,
-			transform.localPosition.z
-		);
+		startPos = transform.localPosition;
 		myChild = transform;
 	}
 	
